@@ -143,7 +143,7 @@ public class TransPlatformer : MonoBehaviour
 		newInit = new Vector3[maxinit + maxflip - 1];
 		newInit [0] = initial.vertices[0];
 		newFlip = new Vector3[maxinit + maxflip - 1];
-		newFlip [0] = flip.vertices[0];
+		newFlip [0] = vec[0];
 		// 点の増やし方
 		// initの点を開始点、flipの点を開始点とした逆時計回りの角度が同じになるように交点を求める
 		int deleter = 0;
