@@ -58,10 +58,12 @@ public class TransPlatformerTests
 		const string square = "0,0 1,1 1,-1 -1,-1 -1,1";
 		const string merged = "0,0 0,1 0.5,0.5 1,0 0.5,-0.5 0,-1 -0.5,-0.5 -1,0 -0.5,0.5";
 		const string mergedSquare = "0,0 0,1 1,1 1,0 1,-1 0,-1 -1,-1 -1,0 -1,1";
-		Assert.Equal(mergedSquare, At(Platform(diamond, square), 0f));
-		Assert.Equal(merged, At(Platform(diamond, square), 1f));
-		Assert.Equal(merged, At(Platform(square, diamond), 0f));
-		Assert.Equal(mergedSquare, At(Platform(square, diamond), 1f));
+		GameObject diamondFirst = Platform(diamond, square);
+		Assert.Equal(mergedSquare, At(diamondFirst, 0f));
+		Assert.Equal(merged, At(diamondFirst, 1f));
+		GameObject squareFirst = Platform(square, diamond);
+		Assert.Equal(merged, At(squareFirst, 0f));
+		Assert.Equal(mergedSquare, At(squareFirst, 1f));
 	}
 
 	[Fact]

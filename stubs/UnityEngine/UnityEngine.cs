@@ -67,7 +67,7 @@ namespace UnityEngine
 		// Calls the named method on each component, as the engine calls Start and FixedUpdate.
 		public void SendMessage(string methodName)
 		{
-			foreach (Component component in components.ToArray()) {
+			foreach (Component component in components) {
 				Call(component, methodName);
 			}
 		}
