@@ -52,25 +52,25 @@ public class TransPlatformer : MonoBehaviour
 		}
 		float at1 = 0f;
 		if (start.y == 0f) {
-			at1 = (start.x > 0) ? (float)Math.PI / 2f : 3f * (float)Math.PI / 2f;
+			at1 = (start.x > 0) ? Mathf.PI / 2f : 3f * Mathf.PI / 2f;
 		} else { 
 			at1 = Mathf.Atan (start.x / start.y);
 		}
 		if (start.x < 0f && start.y > 0f) {
-			at1 = (float)Math.PI * 2f + at1;
+			at1 = Mathf.PI * 2f + at1;
 		} else if (start.y < 0f) {
-			at1 = (float)Math.PI + at1;
+			at1 = Mathf.PI + at1;
 		}
 		float at2 = 0f;
 		if (end.y == 0f) {
-			at2 = (end.x > 0) ? (float)Math.PI / 2f : 3f * (float)Math.PI / 2f;
+			at2 = (end.x > 0) ? Mathf.PI / 2f : 3f * Mathf.PI / 2f;
 		} else {
 			at2 = Mathf.Atan(end.x / end.y);
 		}
 		if (end.x < 0f && end.y > 0f) {
-			at2 = (float)Math.PI * 2f + at2;
+			at2 = Mathf.PI * 2f + at2;
 		} else if (end.y < 0f) {
-			at2 = (float)Math.PI + at2;
+			at2 = Mathf.PI + at2;
 		}
 		return at2 - at1;
 	}
@@ -210,7 +210,7 @@ public class TransPlatformer : MonoBehaviour
 		for (int n = 0; n < newInit.Length; n++) {
 			// The weight (cos(time·speed·π)+1)/2 runs from 1 down to 0 and back, so with speed 1
 			// the shape is newFlip at 0 s, newInit at 1 s and newFlip again at 2 s.
-			Vector3 a = (newFlip [n] - newInit [n])*((Mathf.Cos(Time.time*speed*(float)Math.PI)+1)/2);
+			Vector3 a = (newFlip [n] - newInit [n])*((Mathf.Cos(Time.time*speed*Mathf.PI)+1)/2);
 			morphvecs [n] = newInit [n] + a;
 		}
 		this.mesh.vertices = morphvecs;

@@ -32,6 +32,7 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
+		public const float PI = (float)Math.PI;
 		public static float Atan(float f) => (float)Math.Atan(f);
 		public static float Cos(float f) => (float)Math.Cos(f);
 	}
