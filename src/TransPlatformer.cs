@@ -35,8 +35,7 @@ public class TransPlatformer : MonoBehaviour
 		int lenth = veclist.Length;
 		Vector2[] newvecs = new Vector2[lenth];
 		for (int n = 0;n < lenth;n++) {
-			Vector3 temp = veclist [n];
-			newvecs [n] = temp;
+			newvecs [n] = veclist [n];
 		}
 		return newvecs;
 	}
@@ -88,7 +87,7 @@ public class TransPlatformer : MonoBehaviour
 			/((p1.x - p2.x) * (p3.y - p4.y) - (p1.y - p2.y) * (p3.x - p4.x));
 		float Y = ((p1.x * p2.y - p1.y * p2.x) * (p3.y - p4.y) - (p1.y - p2.y) * (p3.x * p4.y - p3.y * p4.x))
 			/((p1.x - p2.x) * (p3.y - p4.y) - (p1.y - p2.y) * (p3.x - p4.x));
-		return new Vector3 (X, Y);;
+		return new Vector3 (X, Y);
 	}
 	/// <summary>
 	/// 凹多角形のメッシュを描けるように、三角形の頂点を指定する関数
