@@ -43,7 +43,7 @@ public class TransPlatformer : MonoBehaviour
 	/// 逆時計回りの角度(-2π~2π)を求める関数.
 	/// </summary>
 	/// <returns>差の角度</returns>
-	private float isCounter(Vector3 start,Vector3 end){
+	private float angleBetween(Vector3 start,Vector3 end){
 		// Each angle lies in 0 to 2π from the +y axis, so the difference lies between -2π and 2π;
 		// a zero vector returns 0, which the caller treats as the same direction.
 		if (start == Vector3.zero || end == Vector3.zero) {
@@ -149,14 +149,14 @@ public class TransPlatformer : MonoBehaviour
 		// Each matched pair uses a point from both shapes and frees one slot, so the bound shrinks
 		// by deleter and both arrays are trimmed by that amount afterwards.
 		for (int n = 1; n < maxinit + maxflip - 1 - deleter; n++) {
-			if (initN != maxinit && flipN != maxflip && isCounter(initial.vertices [initN] - initial.vertices [0], vec [flipN] - vec [0]) == 0f) {
+			if (initN != maxinit && flipN != maxflip && angleBetween(initial.vertices [initN] - initial.vertices [0], vec [flipN] - vec [0]) == 0f) {
 				newInit [n] = initial.vertices [initN];
 				newFlip [n] = vec [flipN];
 				initN += 1;
 				flipN += 1;
 				deleter += 1;
 				continue;
-			} else if (initN != maxinit && (flipN == maxflip || isCounter (initial.vertices [initN] - initial.vertices [0], vec [flipN] - vec [0]) > 0f)) {
+			} else if (initN != maxinit && (flipN == maxflip || angleBetween (initial.vertices [initN] - initial.vertices [0], vec [flipN] - vec [0]) > 0f)) {
 				// At either end the flip edge wraps to the closing edge between the last point and
 				// point 1.
 				int bum = (flipN == 1) ? maxflip : flipN;
