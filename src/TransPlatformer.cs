@@ -159,17 +159,17 @@ public class TransPlatformer : MonoBehaviour
 			} else if (initN != maxinit && (flipN == maxflip || angleBetween (initial.vertices [initN] - initial.vertices [0], vec [flipN] - vec [0]) > 0f)) {
 				// At either end the flip edge wraps to the closing edge between the last point and
 				// point 1.
-				int bum = (flipN == 1) ? maxflip : flipN;
-				int bum2 = (flipN == maxflip) ? 1 : flipN;
+				int flipEdge = (flipN == 1) ? maxflip : flipN;
+				int flipEdgeEnd = (flipN == maxflip) ? 1 : flipN;
 				newInit [n] = initial.vertices [initN];
-				newFlip [n] = cross (initial.vertices [0], initial.vertices [initN], vec [bum - 1], vec [bum2]);
+				newFlip [n] = cross (initial.vertices [0], initial.vertices [initN], vec [flipEdge - 1], vec [flipEdgeEnd]);
 				initN += 1;
 				continue;
 			}
-			int bumbum = (initN > 1) ? initN : maxinit;
-			int bumbum2 = (initN < maxinit) ? initN : 1;
+			int initEdge = (initN > 1) ? initN : maxinit;
+			int initEdgeEnd = (initN < maxinit) ? initN : 1;
 			newFlip [n] = vec [flipN];
-			newInit [n] = cross (vec [0], vec [flipN], initial.vertices [bumbum - 1], initial.vertices [bumbum2]);
+			newInit [n] = cross (vec [0], vec [flipN], initial.vertices [initEdge - 1], initial.vertices [initEdgeEnd]);
 			flipN += 1;
 		}
 		System.Array.Resize(ref newInit,newInit.Length - deleter);
